@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CarGameManager : GameManager
+{
+	public GameObject MainCamera;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class IWDestination : MonoBehaviour
+{
+	private void OnTriggerEnter(Collider col)
+	{
+		IWManager.Instance.OnDestinationReached(this);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class IWTrashContainer : MonoBehaviour
+{
+	public GameObject Effect;
+	public Transform Container;
+	public Rigidbody ContainerLid;
+	public Rigidbody[] TrashBags;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PaintProperties : ScriptableObject
+{
+	public Material Mat;
+	public Material CompMat;
+}
