@@ -80,20 +80,20 @@ public class VehicleInputManager : CarController
             return d;
         }
 
-        // X and Y are rounded to two decimals, while Z is rounded to a whole number.
+        // X, Y and Z are rounded to two decimals.
         d.Add("pos", new float[]
         {
             (float) System.Math.Round ( _transf.position.x, 2 ),
             (float) System.Math.Round ( _transf.position.y, 2 ),
-            (float) System.Math.Round ( _transf.position.z )
+            (float) System.Math.Round ( _transf.position.z, 2 )
         });
 
-        // Rotation uses the same rounding: two decimals for X and Y, a whole number for Z.
+        // Rotation uses the same rounding: two decimals for X, Y and Z.
         d.Add("rot", new float[]
         {
             (float) System.Math.Round ( _transf.eulerAngles.x, 2 ),
             (float) System.Math.Round ( _transf.eulerAngles.y, 2 ),
-            (float) System.Math.Round ( _transf.eulerAngles.z )
+            (float) System.Math.Round ( _transf.eulerAngles.z, 2 )
         });
 
         return d;
@@ -181,10 +181,10 @@ public class VehicleInputManager : CarController
 		get 
 		{ 
 			// Scales raw travelled units by 6000/108 and rounds, so 108 units read as 6000 and 54
-			// units as 3000; the setter stores the raw value unscaled.
+			// units as 3000; the setter undoes that scale, so a value set reads back the same.
 			return Mathf.RoundToInt(_travelDistance * 6000f/108f); 
 		}
-		set { _travelDistance = value; }
+		set { _travelDistance = value * 108f/6000f; }
 	}
 
 	public void ResetDistancePosition()
@@ -319,10 +319,10 @@ public class VehicleInputManager : CarController
         {
             foreach ( ParticleSystem p in Exhausts )
             {
-                // FuelTank is read here without a null check. Exhaust emission scales with rpm, so
-                // 1000 rpm gives 12 particles per second. Exhaust colour goes from white to black
-                // as throttle rises.
-                if ( FuelTank.currentFuel > 0f )
+                // A truck without a fuel tank is not short of fuel. Exhaust emission scales with
+                // rpm, so 1000 rpm gives 12 particles per second. Exhaust colour goes from white to
+                // black as throttle rises.
+                if ( FuelTank == null || FuelTank.currentFuel > 0f )
                 {
                     p.emissionRate = drivetrain.rpm * 0.012f;
                     p.startSpeed = drivetrain.rpm * 0.0005f;
@@ -748,8 +748,8 @@ public class VehicleInputManager : CarController
 
 	/// <summary>
 	/// The cycle used depends on the mode. Unloading cycles the unload cameras and a container in
-	/// progress cycles the compactor cameras; both only change the index. Otherwise the driving
-	/// camera is applied through SetCamera.
+	/// progress cycles the compactor cameras; both put the main camera at the chosen point.
+	/// Otherwise the driving camera is applied through SetCamera.
 	/// </summary>
 	public virtual int ChangeCamera()
 	{
@@ -761,6 +761,8 @@ public class VehicleInputManager : CarController
             }
             _unloadcam++;
             _unloadcam = _unloadcam % UnloadCameras.Length;
+            MainCamera.transform.position = UnloadCameras[_unloadcam].position;
+            MainCamera.transform.rotation = UnloadCameras[_unloadcam].rotation;
             if ( _rain )
             {
                 _rain.SetCamraLocation(false);
@@ -775,6 +777,8 @@ public class VehicleInputManager : CarController
             }
             _compactorcam++;
             _compactorcam = _compactorcam % CompactorCameras.Length;
+            MainCamera.transform.position = CompactorCameras[_compactorcam].position;
+            MainCamera.transform.rotation = CompactorCameras[_compactorcam].rotation;
             if ( _rain )
             {
                 _rain.SetCamraLocation(false);
