@@ -69,7 +69,7 @@ public class VehicleInputManager : CarController
     private int _unloadcam;
     private bool _unloading = false;
 
-	public virtual System.Collections.IDictionary SerializeState()
+	public virtual IDictionary SerializeState()
 	{
         Dictionary<string, object> d = new Dictionary<string, object>();
 
@@ -83,23 +83,23 @@ public class VehicleInputManager : CarController
         // X, Y and Z are rounded to two decimals.
         d.Add("pos", new float[]
         {
-            (float) System.Math.Round ( _transf.position.x, 2 ),
-            (float) System.Math.Round ( _transf.position.y, 2 ),
-            (float) System.Math.Round ( _transf.position.z, 2 )
+            (float) Math.Round ( _transf.position.x, 2 ),
+            (float) Math.Round ( _transf.position.y, 2 ),
+            (float) Math.Round ( _transf.position.z, 2 )
         });
 
         // Rotation uses the same rounding: two decimals for X, Y and Z.
         d.Add("rot", new float[]
         {
-            (float) System.Math.Round ( _transf.eulerAngles.x, 2 ),
-            (float) System.Math.Round ( _transf.eulerAngles.y, 2 ),
-            (float) System.Math.Round ( _transf.eulerAngles.z, 2 )
+            (float) Math.Round ( _transf.eulerAngles.x, 2 ),
+            (float) Math.Round ( _transf.eulerAngles.y, 2 ),
+            (float) Math.Round ( _transf.eulerAngles.z, 2 )
         });
 
         return d;
     }
 
-    public virtual void DeserializeState(System.Collections.IDictionary d)
+    public virtual void DeserializeState(IDictionary d)
 	{
         if (d == null)
         {
@@ -108,7 +108,7 @@ public class VehicleInputManager : CarController
 
         if (d.Contains("pos"))
         {
-            System.Collections.IList _pos = d["pos"] as System.Collections.IList;
+            IList _pos = d["pos"] as IList;
             // A saved height below -100 counts as a lost vehicle. The "trailer" entry is dropped
             // from the caller's dictionary and rotation is skipped.
             if (_pos[1].ToFloat() < -100f)
@@ -124,7 +124,7 @@ public class VehicleInputManager : CarController
 
         if (d.Contains("rot"))
         {
-            System.Collections.IList _rot = d["rot"] as System.Collections.IList;
+            IList _rot = d["rot"] as IList;
 
             _transf.eulerAngles = new Vector3(_rot[0].ToFloat(), _rot[1].ToFloat(), _rot[2].ToFloat());
         }
