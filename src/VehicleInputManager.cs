@@ -836,9 +836,9 @@ public class VehicleInputManager : CarController
 
 	public int SetCamera(int Cam)
 	{
-		CameraSmoothFollow c1 = MainCamera.GetComponent<CameraSmoothFollow>();
-		CameraFreeView c2 = MainCamera.GetComponent<CameraFreeView>();
-		CameraTopFollow c3 = MainCamera.GetComponent<CameraTopFollow>();
+		CameraSmoothFollow followCamera = MainCamera.GetComponent<CameraSmoothFollow>();
+		CameraFreeView freeViewCamera = MainCamera.GetComponent<CameraFreeView>();
+		CameraTopFollow topCamera = MainCamera.GetComponent<CameraTopFollow>();
 
 		// Camera kind comes from the tag of the camera point. "FirstPersonObjects" and
 		// "FirstPersonCamera" both show the interior, "FirstPersonCamera" uses the free view, and
@@ -861,44 +861,44 @@ public class VehicleInputManager : CarController
 		
 		if ( _freeView )
 		{
-			MainCamera = c2;
+			MainCamera = freeViewCamera;
 			MainCamera.transform.parent = _transf;
-			c2.Target = DrivingCameras[Cam];
-			c2.enabled = true;
-			c1.enabled = false;
-			c3.enabled = false;
-			c2.Reset();
+			freeViewCamera.Target = DrivingCameras[Cam];
+			freeViewCamera.enabled = true;
+			followCamera.enabled = false;
+			topCamera.enabled = false;
+			freeViewCamera.Reset();
             return Cam;
 		}
 		else if ( _follow )
 		{
-			c1.enabled = true;
-			c2.enabled = false;
-			c3.enabled = false;
+			followCamera.enabled = true;
+			freeViewCamera.enabled = false;
+			topCamera.enabled = false;
 			
-			MainCamera = c1;
+			MainCamera = followCamera;
 			MainCamera.transform.parent = null;
 			CameraSettings s = DrivingCameras[Cam].GetComponent<CameraSettings>();
-			c1.Target = _transf;
+			followCamera.Target = _transf;
 			// Follow distance and height are taken from the absolute local Z and Y of the camera
 			// point.
-			c1.Distance = Mathf.Abs(DrivingCameras[Cam].localPosition.z);
-			c1.Height = Mathf.Abs(DrivingCameras[Cam].localPosition.y);
+			followCamera.Distance = Mathf.Abs(DrivingCameras[Cam].localPosition.z);
+			followCamera.Height = Mathf.Abs(DrivingCameras[Cam].localPosition.y);
 			if ( s != null )
 			{
-				c1.TargetHeightRatio = s.HeightRatio;
+				followCamera.TargetHeightRatio = s.HeightRatio;
 			}
 			else
 			{
-				c1.TargetHeightRatio = 0.5f;
+				followCamera.TargetHeightRatio = 0.5f;
 			}
-			c1.Reset();
+			followCamera.Reset();
             return Cam;
 		}
 		else
 		{
-			c2.enabled = false;
-			c1.enabled = false;
+			freeViewCamera.enabled = false;
+			followCamera.enabled = false;
 			
 			MainCamera.transform.position = DrivingCameras[Cam].position;
 			MainCamera.transform.rotation = DrivingCameras[Cam].rotation;
@@ -907,7 +907,7 @@ public class VehicleInputManager : CarController
 			// so it can be restored later.
 			if ( DrivingCameras[Cam].tag == "TopCamera" )
 			{
-				c3.enabled = true;
+				topCamera.enabled = true;
 				foreach ( GameObject g in Headlamps )
 				{
 					if ( g.activeSelf )
@@ -919,12 +919,12 @@ public class VehicleInputManager : CarController
 						g.GetComponent<Light>().flare = null;
 					}
 				}
-				c3.Reset();
-				MainCamera = c3;
+				topCamera.Reset();
+				MainCamera = topCamera;
 			}
 			else
 			{
-				c3.enabled = false;
+				topCamera.enabled = false;
 			}
 			return Cam;
 		}
@@ -980,10 +980,10 @@ public class VehicleInputManager : CarController
 
 	public void OnMapShift(Vector3 shift)
 	{
-		CameraSmoothFollow _cam = MainCamera as CameraSmoothFollow;
-		if ( _cam )
+		CameraSmoothFollow followCamera = MainCamera as CameraSmoothFollow;
+		if ( followCamera )
 		{
-			_cam.Reset();
+			followCamera.Reset();
 		}
 	}
 
