@@ -648,16 +648,14 @@ public class VehicleInputManager : CarController
     private void OnIWTargetReached(object arg)
     {
         object[] _arg = arg as object[];
-		IWDestination _dest = _arg[0] as IWDestination;
-        IWManager.IWRouteData _route = _arg[1] as IWManager.IWRouteData;
-        int i = (int) _arg[2];
-        int j = (int) _arg[3];
-        Debug.Log("OnIWTargetReached: " + i + ", " + j);
+        int target = (int) _arg[2];
+        int count = (int) _arg[3];
+        Debug.Log("OnIWTargetReached: " + target + ", " + count);
         // Elements 2 and 3 are the index of the reached target and the count of targets. The route
         // advances to the next target, or it is cleared after the last one.
-        if ( i + 1 < j )
+        if ( target + 1 < count )
         {
-            _iw.SetRouteTarget(i + 1);
+            _iw.SetRouteTarget(target + 1);
         }
         else
         {
