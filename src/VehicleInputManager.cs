@@ -1037,7 +1037,6 @@ public class VehicleInputManager : CarController
 	public void SetWheels(WheelProperties p)
 	{
 		if ( !p ) return;
-		Axles _axles = GetComponent<Axles>();
 		foreach ( Wheel wheel in _axles.frontAxle.wheels )
 		{
 			MeshFilter mf = wheel.model.GetComponentInChildren<MeshFilter>();
@@ -1170,8 +1169,7 @@ public class VehicleInputManager : CarController
 
 	public void SetAccessories(int[] accessories)
 	{
-		AccessoryProperties[] _accessories = Accessories;
-		foreach ( AccessoryProperties ap in _accessories )
+		foreach ( AccessoryProperties ap in Accessories )
 		{
 			// accessories is indexed by accessory type and holds the chosen ID, so it must cover
 			// every type value. Choosing an exhaust accessory replaces the Exhausts particle list.
